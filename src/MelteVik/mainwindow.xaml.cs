@@ -362,7 +362,7 @@ namespace MelteVik
             }
             else
             {
-                datos_fecha_control = datos_fecha_control.Substring(0, 8);
+                datos_fecha_control = datos_fecha_control.Substring(0, 6);
             }
             return datos_fecha_control;
         }

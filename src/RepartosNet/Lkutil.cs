@@ -51,7 +51,7 @@ namespace RepartosNet
                     {
                         s = s + ":";
                         (ctrl as TextBox).Text = s.Trim();
-                        (ctrl as TextBox).SelectionStart = (ctrl as TextBox).SelectionStart + 1;
+                        (ctrl as TextBox).SelectionStart = (j + 1);
                     }
 
                     // A caret already at lgth means the field is full. With lgth 8, the caret
