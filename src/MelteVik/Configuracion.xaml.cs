@@ -14,7 +14,7 @@ using RepartosNet;
 namespace MelteVik
 {
     /// <summary>
-    /// Lógica de interacción para configuracion.xaml
+    /// Lógica de interacción para Configuracion.xaml
     /// </summary>
     public partial class Configuracion : Window
     {
