@@ -117,22 +117,22 @@ namespace MelteVik
             datos_fecha_control = cfecha(Clhfecha.Text, true);            
 
 
-            string path_albaranes_xml = rutaxml + "\\A" + concesionarioxml + "_" + datos_fecha_control + ".CSV";
-            string path_existencias_xml = rutaxml + "\\B" + concesionarioxml + "_" + datos_fecha_control + ".CSV";
-            string path_clientes_xml = rutaxml + "\\C" + concesionarioxml + "_" + datos_fecha_control + ".CSV";
+            string path_albaranes_csv = rutaxml + "\\A" + concesionarioxml + "_" + datos_fecha_control + ".CSV";
+            string path_existencias_csv = rutaxml + "\\B" + concesionarioxml + "_" + datos_fecha_control + ".CSV";
+            string path_clientes_csv = rutaxml + "\\C" + concesionarioxml + "_" + datos_fecha_control + ".CSV";
                         
             
-            if (File.Exists(path_albaranes_xml))
+            if (File.Exists(path_albaranes_csv))
             {
-                File.Delete(path_albaranes_xml);
+                File.Delete(path_albaranes_csv);
             }
-            if (File.Exists(path_existencias_xml))
+            if (File.Exists(path_existencias_csv))
             {
-                File.Delete(path_existencias_xml);
+                File.Delete(path_existencias_csv);
             }
-            if (File.Exists(path_clientes_xml))
+            if (File.Exists(path_clientes_csv))
             {
-                File.Delete(path_clientes_xml);
+                File.Delete(path_clientes_csv);
             }
 
             //Creo el fichero de albaranes
@@ -171,9 +171,9 @@ namespace MelteVik
 
                             if (g_db_a.RecordCount > 0)
                             {
-                                double udsxprecio = g_db.Fields["uds"];
+                                double unidades = g_db.Fields["uds"];
                                 double preciocompra = g_db_a.Fields["Precio ult. compra"];
-                                double totalimportesiniva = Math.Round(udsxprecio * preciocompra, 2);
+                                double totalimportesiniva = Math.Round(unidades * preciocompra, 2);
                                 datosimportesiniva = Convert.ToString( totalimportesiniva );
                             }                            
                             datosudarticulo = Convert.ToString( g_db.Fields["uds"]);
@@ -233,11 +233,11 @@ namespace MelteVik
 
                         
 
-                        string tuberiaalbaranes = "";
-                        tuberiaalbaranes = datos_fecha_control + separador + datosfecha + separador + datosfactura + separador + datositem + separador + datosbase + separador + codigotoxml + separador + datosudarticulo + separador + datoscodarticulo + separador + datosimportesiniva + separador + datosconvertir + separador + datostotal;
-                        using (StreamWriter outputFile = new StreamWriter(path_albaranes_xml, true))
+                        string lineaalbaranes = "";
+                        lineaalbaranes = datos_fecha_control + separador + datosfecha + separador + datosfactura + separador + datositem + separador + datosbase + separador + codigotoxml + separador + datosudarticulo + separador + datoscodarticulo + separador + datosimportesiniva + separador + datosconvertir + separador + datostotal;
+                        using (StreamWriter outputFile = new StreamWriter(path_albaranes_csv, true))
                         {
-                            outputFile.WriteLine(tuberiaalbaranes);
+                            outputFile.WriteLine(lineaalbaranes);
                             outputFile.Close();
                         }
                     }                        
@@ -269,11 +269,11 @@ namespace MelteVik
                     datoexitencias = 0;
                 }
 
-                string tuberiaexistencias = datoscliente + separador + concesionarioxml + separador + listaventas[recorre].codigoarticulo + separador + Convert.ToString(datoexitencias) + separador + Convert.ToString(listaventas[recorre].uds);
+                string lineaexistencias = datoscliente + separador + concesionarioxml + separador + listaventas[recorre].codigoarticulo + separador + Convert.ToString(datoexitencias) + separador + Convert.ToString(listaventas[recorre].uds);
 
-                using (StreamWriter outputFile = new StreamWriter(path_existencias_xml, true))
+                using (StreamWriter outputFile = new StreamWriter(path_existencias_csv, true))
                 {
-                    outputFile.WriteLine(tuberiaexistencias);
+                    outputFile.WriteLine(lineaexistencias);
                     outputFile.Close();
                 }
             }
@@ -306,10 +306,10 @@ namespace MelteVik
 
                     string cod_cliente = Convert.ToString(Convert.ToInt32(listaid[recorre].Substring(3)));
 
-                    string tuberiaclientes = concesionarioxml + separador + cod_cliente + separador + nombre + separador + direccion + separador + poblacion + separador + cp + separador + razonsocial + separador + nifcif + separador + direccion + separador + poblacion + separador + cp;
-                    using (StreamWriter outputFile = new StreamWriter(path_clientes_xml, true))
+                    string lineaclientes = concesionarioxml + separador + cod_cliente + separador + nombre + separador + direccion + separador + poblacion + separador + cp + separador + razonsocial + separador + nifcif + separador + direccion + separador + poblacion + separador + cp;
+                    using (StreamWriter outputFile = new StreamWriter(path_clientes_csv, true))
                     {
-                        outputFile.WriteLine(tuberiaclientes);
+                        outputFile.WriteLine(lineaclientes);
                         outputFile.Close();
                     }
                 }
@@ -327,11 +327,11 @@ namespace MelteVik
 
         private void LeerDatosXML()
         {
-            string mfe = RepartosNet.GB.Direc + "\\list\\configteldezo.xml";
-            if (File.Exists(mfe))
+            string fichero = RepartosNet.GB.Direc + "\\list\\configteldezo.xml";
+            if (File.Exists(fichero))
             {
                 XmlDocument mxml = new XmlDocument();
-                mxml.Load(mfe);
+                mxml.Load(fichero);
                 foreach (XmlNode nodeprincipal in mxml.DocumentElement.ChildNodes)
                 {                    
                     if (nodeprincipal.Name.Equals("concesionario"))
@@ -381,7 +381,7 @@ namespace MelteVik
         private void Cl_KeyDown(object sender, KeyEventArgs e)
         {
 
-            TextBox tecla = sender as TextBox;
+            TextBox campo = sender as TextBox;
             int xcar = 5;
             int maxcar = 8;
             int idc = Mueve_Cursor(sender, e, "Cldfecha", "Clhfecha");
@@ -403,9 +403,9 @@ namespace MelteVik
             // control del cursor y validacion de fechas
             if (idc == 0)
             {
-                string tecl = new KeyConverter().ConvertToString(e.Key).Replace("NumPad", "");
+                string tecla = new KeyConverter().ConvertToString(e.Key).Replace("NumPad", "");
                 RepartosNet.Lkutil g_utf = new RepartosNet.Lkutil();
-                bool xret = g_utf.PantX(tecla, xcar, maxcar, tecl);
+                bool xret = g_utf.PantX(campo, xcar, maxcar, tecla);
                 if (xret == true)
                 {
                     e.Handled = true;
@@ -434,9 +434,9 @@ namespace MelteVik
                     }
                     else
                     {
-                        FrameworkElement pey = e.OriginalSource as FrameworkElement;
+                        FrameworkElement elemento = e.OriginalSource as FrameworkElement;
                         e.Handled = true;
-                        pey.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+                        elemento.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
                         return 1;
                     }
                 }
@@ -452,9 +452,9 @@ namespace MelteVik
                     }
                     else
                     {
-                        FrameworkElement pey = e.OriginalSource as FrameworkElement;
+                        FrameworkElement elemento = e.OriginalSource as FrameworkElement;
                         e.Handled = true;
-                        pey.MoveFocus(new TraversalRequest(FocusNavigationDirection.Previous));
+                        elemento.MoveFocus(new TraversalRequest(FocusNavigationDirection.Previous));
                         return 1;
                     }
                 }
