@@ -76,20 +76,17 @@ namespace MelteVik
                     // elements are ignored.
                     if (node.Name.Equals("concesionario"))
                     {
-                        string conce = node.InnerText;
-                        Clconcesionario.Text = conce;
+                        Clconcesionario.Text = node.InnerText;
                     }
 
                     if (node.Name.Equals("articulos"))
                     {
-                        string  dire = node.InnerText;
-                        Clarticulos.Text = dire;
+                        Clarticulos.Text = node.InnerText;
                     }
 
                     if (node.Name.Equals("ruta"))
                     {
-                        string ruta = node.InnerText;
-                        Clruta.Text = ruta;
+                        Clruta.Text = node.InnerText;
                     }
                 }
             }

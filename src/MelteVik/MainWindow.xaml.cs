@@ -212,8 +212,7 @@ namespace MelteVik
                         {
                             if (listaventas[g].codigoarticulo.Equals(codigotoxml))
                             {
-                                int dato = listaventas[g].uds + uds;
-                                listaventas[g].uds = dato;
+                                listaventas[g].uds += uds;
                                 comprobarexitencia = false;
                                 break;
                             }
@@ -233,8 +232,7 @@ namespace MelteVik
 
                         
 
-                        string lineaalbaranes = "";
-                        lineaalbaranes = datos_fecha_control + separador + datosfecha + separador + datosfactura + separador + datositem + separador + datosbase + separador + codigotoxml + separador + datosudarticulo + separador + datoscodarticulo + separador + datosimportesiniva + separador + datosconvertir + separador + datostotal;
+                        string lineaalbaranes = datos_fecha_control + separador + datosfecha + separador + datosfactura + separador + datositem + separador + datosbase + separador + codigotoxml + separador + datosudarticulo + separador + datoscodarticulo + separador + datosimportesiniva + separador + datosconvertir + separador + datostotal;
                         using (StreamWriter outputFile = new StreamWriter(path_albaranes_csv, true))
                         {
                             outputFile.WriteLine(lineaalbaranes);
@@ -353,9 +351,7 @@ namespace MelteVik
 
         private string cfecha(string datosfecha, bool fechacorta)
         {
-            string datos_fecha_control = "        ";
-
-            datos_fecha_control = datosfecha.Substring(6, 2) + datosfecha.Substring(3, 2) + datosfecha.Substring(0, 2) + "        ";
+            string datos_fecha_control = datosfecha.Substring(6, 2) + datosfecha.Substring(3, 2) + datosfecha.Substring(0, 2);
             if (fechacorta)
             {
                 datos_fecha_control = datos_fecha_control.Substring(0, 4);

@@ -23,8 +23,7 @@ namespace RepartosNet
             switch (tipo)
             {
                 case 90:
-                    int KeyA;
-                    KeyA = Strings.Asc(keyascii);
+                    int KeyA = Strings.Asc(keyascii);
                     if (((KeyA == 8)))
                     {
                         return true;
