@@ -107,8 +107,8 @@ namespace MelteVik
 
             NSNFileControL.NSFile g_db = new NSNFileControL.NSFile();
             NSNFileControL.NSFile g_db_a = new NSNFileControL.NSFile();            
-            g_db.OpenFile(RepartosNet.GB.Direc + "\\apunt" + RepartosNet.GB.Comun + ".nsd", RepartosNet.GB.Direc);            
-            g_db_a.OpenFile(RepartosNet.GB.Direc + "\\artic" + RepartosNet.GB.Comun + ".nsd", RepartosNet.GB.Direc);            
+            g_db.OpenFile(RepartosNet.GB.Direc + "\\apunt" + RepartosNet.GB.Comun + RepartosNet.GB.DBformat, RepartosNet.GB.Direc);            
+            g_db_a.OpenFile(RepartosNet.GB.Direc + "\\artic" + RepartosNet.GB.Comun + RepartosNet.GB.DBformat, RepartosNet.GB.Direc);            
 
             // filtro la fecha en asientos
             g_db.Filter("fecha => " + Cldfecha.Text + " and fecha <= " + Clhfecha.Text);            
@@ -248,7 +248,7 @@ namespace MelteVik
 
             
             NSNFileControL.NSFile g_db_al = new NSNFileControL.NSFile();            
-            g_db_al.OpenFile(RepartosNet.GB.Direc + "\\aralm" + RepartosNet.GB.Comun + ".nsd", RepartosNet.GB.Direc);
+            g_db_al.OpenFile(RepartosNet.GB.Direc + "\\aralm" + RepartosNet.GB.Comun + RepartosNet.GB.DBformat, RepartosNet.GB.Direc);
 
 
             //Creo fichero de existencias
@@ -279,7 +279,7 @@ namespace MelteVik
 
 
             NSNFileControL.NSFile g_db_cl = new NSNFileControL.NSFile();            
-            g_db_cl.OpenFile(RepartosNet.GB.Direc + "\\ges10" + RepartosNet.GB.Comun + ".nsd", RepartosNet.GB.Direc);
+            g_db_cl.OpenFile(RepartosNet.GB.Direc + "\\ges10" + RepartosNet.GB.Comun + RepartosNet.GB.DBformat, RepartosNet.GB.Direc);
             
             // crear el fichero de clientes
             for (int recorre = 0; recorre < listaid.Count; recorre++)
