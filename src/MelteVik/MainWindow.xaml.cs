@@ -385,11 +385,11 @@ namespace MelteVik
 
             switch (idc)
             {
-                case (1):
+                case 1:
                     {
                         return;
                     }
-                case (100):
+                case 100:
                     {
                         return;
                     }

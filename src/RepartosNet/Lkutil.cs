@@ -24,12 +24,12 @@ namespace RepartosNet
             {
                 case 90:
                     int KeyA = Strings.Asc(keyascii);
-                    if (((KeyA == 8)))
+                    if (KeyA == 8)
                     {
                         return true;
                     }
 
-                    if (((KeyA < Strings.Asc("0")) || (KeyA > Strings.Asc("9"))))
+                    if ((KeyA < Strings.Asc("0")) || (KeyA > Strings.Asc("9")))
                     {
                         System.Console.Beep();
                         return true;
@@ -55,7 +55,7 @@ namespace RepartosNet
 
                     // A caret already at lgth means the field is full. With lgth 8, the caret
                     // after "12:30:45" is 8, so any further digit is refused with a beep.
-                    if ((j == lgth))
+                    if (j == lgth)
                     {
                         System.Console.Beep();
                         return true;
@@ -65,19 +65,19 @@ namespace RepartosNet
 
                 case 5:
                     int KeyAscii = Strings.Asc(keyascii);
-                    if (((KeyAscii == 8)))
+                    if (KeyAscii == 8)
                     {
                         return true;
                     }
                     // Non-digits are always refused in dates. The beep sounds only when the text,
                     // less any selected part the key would replace, already reaches lgth.
-                    if (((KeyAscii < Strings.Asc("0")) || (KeyAscii > Strings.Asc("9"))))
+                    if ((KeyAscii < Strings.Asc("0")) || (KeyAscii > Strings.Asc("9")))
                     {
                         l = (ctrl as TextBox).Text.Trim().Length;
 
                         a = (ctrl as TextBox).SelectionLength;
 
-                        if (((l - a) >= lgth))
+                        if ((l - a) >= lgth)
                         {
                             System.Console.Beep();
                         }
@@ -104,7 +104,7 @@ namespace RepartosNet
                     // Once the text before this key has eight or more characters, such as
                     // "12/05/20", it is parsed with the current culture. A bad date clears the
                     // field, and either way the key is refused.
-                    if ((s.Trim().Length >= 8))
+                    if (s.Trim().Length >= 8)
                     {
                         try
                         {
@@ -132,7 +132,7 @@ namespace RepartosNet
                     // This is the length once the key replaces the selection. With lgth 10, ten
                     // characters and three selected, 10 - 3 = 7 is below the limit, so the key is
                     // accepted.
-                    if (((l - a) >= lgth))
+                    if ((l - a) >= lgth)
                     {
                         System.Console.Beep();
                         return true;
