@@ -356,10 +356,6 @@ namespace MelteVik
             {
                 datos_fecha_control = datos_fecha_control.Substring(0, 4);
             }
-            else
-            {
-                datos_fecha_control = datos_fecha_control.Substring(0, 6);
-            }
             return datos_fecha_control;
         }
 
